@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using myEMSInfo.Data;
-using myEMSInfo.UIColor;
 
 namespace myEMSInfo.Pages;
 

@@ -43,7 +43,7 @@ public partial class PersonalMaintenance : ContentPage
         if (_editPersonalId == 0)
         {
 
-            if (listView.BindingContext == null)
+            if (listView.ItemsSource is not List<Personal> { Count: > 0 })
             {
                 if (bloodTypePicker.SelectedIndex == -1)
                     {

@@ -17,15 +17,15 @@ namespace myEMSInfo
             _connection = new SQLiteAsyncConnection(Path.Combine(FileSystem.AppDataDirectory, DB_NAME));
 
             // Create the tables
-            _connection.CreateTableAsync<Patient>();
-            _connection.CreateTableAsync<Allergies>();
-            _connection.CreateTableAsync<Medications>();
-            _connection.CreateTableAsync<PastMedical>();
-            _connection.CreateTableAsync<Personal>();
-            _connection.CreateTableAsync<VaccineHistory>();
-            _connection.CreateTableAsync<FamMedHistory>();
-            _connection.CreateTableAsync<AdvanceDirectives>();
-            _connection.CreateTableAsync<Notifications>();
+            _connection.CreateTableAsync<Patient>().Wait();
+            _connection.CreateTableAsync<Allergies>().Wait();
+            _connection.CreateTableAsync<Medications>().Wait();
+            _connection.CreateTableAsync<PastMedical>().Wait();
+            _connection.CreateTableAsync<Personal>().Wait();
+            _connection.CreateTableAsync<VaccineHistory>().Wait();
+            _connection.CreateTableAsync<FamMedHistory>().Wait();
+            _connection.CreateTableAsync<AdvanceDirectives>().Wait();
+            _connection.CreateTableAsync<Notifications>().Wait();
         }
 
         public async Task<List<Patient>> GetPatients()

@@ -1,0 +1,9 @@
+namespace myEMSInfo.Pages;
+
+public partial class AdvancedDirectivesExplained : ContentPage
+{
+    public AdvancedDirectivesExplained()
+    {
+        InitializeComponent();
+    }
+}

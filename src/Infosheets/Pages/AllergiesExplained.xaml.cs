@@ -1,0 +1,9 @@
+namespace myEMSInfo.Pages;
+
+public partial class AllergiesExplained : ContentPage
+{
+    public AllergiesExplained()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace myEMSInfo.Pages;
+
+public partial class FamilyMedicalExplained : ContentPage
+{
+    public FamilyMedicalExplained()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace myEMSInfo.Pages;
+
+public partial class MedicationsExplained : ContentPage
+{
+    public MedicationsExplained()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace myEMSInfo.Pages;
+
+public partial class NotificationsExplained : ContentPage
+{
+    public NotificationsExplained()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace myEMSInfo.Pages;
+
+public partial class PastMedicalExplained : ContentPage
+{
+    public PastMedicalExplained()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,9 @@
+namespace myEMSInfo.Pages;
+
+public partial class VaccineHistoryExplained : ContentPage
+{
+    public VaccineHistoryExplained()
+    {
+        InitializeComponent();
+    }
+}
