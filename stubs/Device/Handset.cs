@@ -143,7 +143,8 @@ public sealed class Handset
         switch (element)
         {
             case HorizontalStackLayout row:
-                var text = string.Concat(row.GetVisualChildren().Select(Inline)).TrimEnd();
+                var text = string.Join("", row.GetVisualChildren().Select(Inline)
+                    .Aggregate(new List<string>(), (pieces, piece) => [.. pieces, pieces.Count > 0 && piece.StartsWith('[') && !pieces[^1].EndsWith(' ') ? " " + piece : piece])).TrimEnd();
                 if (text.Trim().Length > 0)
                     lines.Add(indent + text);
                 break;
