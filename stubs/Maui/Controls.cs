@@ -12,7 +12,7 @@ namespace Microsoft.Maui.Controls
         internal readonly List<(PropertyInfo Property, string Path, string? Format)> Bindings = [];
         internal readonly Dictionary<string, string> AttachedValues = [];
 
-        public Element? Parent { get; internal set; }
+        internal Element? Parent { get; set; }
 
         public object? BindingContext
         {
@@ -219,9 +219,8 @@ namespace Microsoft.Maui.Controls
 
     public enum SelectionMode { None, Single, Multiple }
 
-    public class SelectionChangedEventArgs(IReadOnlyList<object> previousSelection, IReadOnlyList<object> currentSelection) : EventArgs
+    public class SelectionChangedEventArgs(IReadOnlyList<object> currentSelection) : EventArgs
     {
-        public IReadOnlyList<object> PreviousSelection { get; } = previousSelection;
         public IReadOnlyList<object> CurrentSelection { get; } = currentSelection;
     }
 
@@ -269,10 +268,8 @@ namespace Microsoft.Maui.Controls
             {
                 if (Equals(value, _selectedItem))
                     return;
-                var previous = _selectedItem;
                 _selectedItem = value;
-                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(
-                    previous == null ? [] : [previous], value == null ? [] : [value]));
+                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(value == null ? [] : [value]));
             }
         }
 

@@ -52,6 +52,7 @@ namespace StandIn
         public void RunUntilIdle()
         {
             var deadline = DateTime.UtcNow.AddSeconds(30);
+            var quiet = 0;
             while (true)
             {
                 (SendOrPostCallback Callback, object? State) next;
@@ -61,14 +62,18 @@ namespace StandIn
                     {
                         var background = Volatile.Read(ref _backgroundThreads) > 0 || ThreadPool.PendingWorkItemCount > 0;
                         var handlers = Volatile.Read(ref _handlers) - (Alert.Open == null ? 0 : 1);
-                        if (handlers <= 0 && !background)
+                        // A thread pool thread leaves the app's work and picks up the next piece in a moment in which
+                        // neither is seen: idle is what stays idle for a few looks in a row.
+                        quiet = handlers <= 0 && !background ? quiet + 1 : 0;
+                        if (quiet == 5)
                             return;
                         if (DateTime.UtcNow > deadline)
                             throw new TimeoutException("The app did not become idle");
-                        Monitor.Wait(_queue, 5);
+                        Monitor.Wait(_queue, quiet > 0 ? 2 : 5);
                         continue;
                     }
                     next = _queue.Dequeue();
+                    quiet = 0;
                 }
                 next.Callback(next.State);
             }

@@ -114,7 +114,7 @@ namespace Microsoft.Maui.Controls
     {
         public INavigation Navigation { get; } = new Navigator();
 
-        public Page Page { get; } = page;
+        internal Page Page { get; } = page;
 
         internal void Show(IServiceProvider services) =>
             Navigation.PushAsync(Page is Shell shell ? shell.Items[0].CreatePage(services) : Page);

@@ -144,8 +144,8 @@ public class JobTests
 
     [Fact]
     public void PastMedicalHistoryIsMaintained() => Maintain("Past Medical History",
-        user => user.Type("Medical Event", "Appendectomy").Type("Starting", "2010"),
-        ["Appendectomy", "Starting:  2010", "Current Status:  Not Selected"], user => user.Type("Medical Event", "Fracture"), "Fracture", "Past Medical History Explained");
+        user => user.Type("Medical Event", "Appendectomy").Type("Starting", "2010").Pick("Select type", "Remission"),
+        ["Appendectomy", "Starting:  2010", "Current Status:  Remission"], user => user.Type("Medical Event", "Fracture"), "Fracture", "Past Medical History Explained");
 
     [Fact]
     public void ImmunizationHistoryIsMaintained() => Maintain("Immunization History",

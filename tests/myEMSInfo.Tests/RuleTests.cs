@@ -55,20 +55,15 @@ public class RuleTests
         Assert.Contains("No results matched your filter.", user.Screen);
     }
 
-    [Fact]
-    public void AllergyWithoutATypeIsStoredAsNotSelected()
+    [Theory]
+    [InlineData("Allergies", "Allergy", "Latex  Type:  Not Selected")]
+    [InlineData("Past Medical History", "Medical Event", "Current Status:  Not Selected")]
+    [InlineData("Advanced Directives", "AD Custodian", "AD Type: Not Selected")]
+    public void RecordWithoutAPickerChoiceIsStoredAsNotSelected(string menu, string name, string shown)
     {
-        var user = OpenAlice().Tap("Allergies").Tap("Maintenance").Type("Allergy", "Latex").Tap("Save").Back();
+        var user = OpenAlice().Tap(menu).Tap("Maintenance").Type(name, "Latex").Tap("Save").Back();
 
-        Assert.Contains("Latex  Type:  Not Selected", user.Screen);
-    }
-
-    [Fact]
-    public void DirectiveWithoutATypeIsStoredAsNotSelected()
-    {
-        var user = OpenAlice().Tap("Advanced Directives").Tap("Maintenance").Type("AD Custodian", "Dave").Tap("Save").Back();
-
-        Assert.Contains("AD Type: Not Selected", user.Screen);
+        Assert.Contains(shown, user.Screen);
     }
 
     [Fact]
