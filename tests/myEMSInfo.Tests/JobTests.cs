@@ -112,8 +112,10 @@ public class JobTests
     [Fact]
     public void PersonalRecordIsCreatedShownEditedAndDeleted()
     {
-        var user = OpenAlice().Tap("Personal").Tap("Maintenance")
-            .Type("Last Name", "Smith").Type("First Name", "Alice").Date(Age40)
+        var user = OpenAlice().Tap("Personal").Tap("Maintenance");
+        Assert.Contains("[1 Last Name: ] (focused)", user.Screen);
+
+        user.Type("Last Name", "Smith").Type("First Name", "Alice").Date(Age40)
             .Type("Emergency  Contact", "Bob").Type("EmergencyNumber", "555-0101").Type("Guardian(POA) Number", "555-0102")
             .Pick("Select type", "O-Neg").Type("Weight Lbs", "150").Tap("Save").Back();
 
