@@ -50,19 +50,19 @@ namespace Microsoft.Maui.Controls.Xaml
     /// <summary>Called by the generated InitializeComponent: builds the x:Class's XAML onto it, returns its x:Names.</summary>
     public static class XamlLoader
     {
-        static readonly ConcurrentDictionary<Assembly, Dictionary<string, string>> ClassFiles = new();
+        static readonly ConcurrentDictionary<Assembly, Dictionary<string, (string Name, XElement Root)>> ClassFiles = new();
 
         public static IReadOnlyDictionary<string, object> Load(object root, Type type)
         {
             var files = ClassFiles.GetOrAdd(type.Assembly, assembly => assembly.GetManifestResourceNames()
                 .Where(name => name.EndsWith(".xaml"))
-                .Select(name => (name, Class: (string?)Read(assembly, name).Root?.Attribute(Builder.X + "Class")))
-                .Where(file => file.Class != null)
-                .ToDictionary(file => file.Class!, file => file.name));
+                .Select(name => (Name: name, Root: Read(assembly, name).Root!))
+                .Where(file => file.Root.Attribute(Builder.X + "Class") != null)
+                .ToDictionary(file => (string)file.Root.Attribute(Builder.X + "Class")!));
             if (!files.TryGetValue(type.FullName!, out var file))
                 throw new InvalidOperationException($"No embedded XAML has x:Class=\"{type.FullName}\"");
-            var builder = new Builder(root, type.Assembly, file);
-            builder.Fill(root, Read(type.Assembly, file).Root!);
+            var builder = new Builder(root, type.Assembly, file.Name);
+            builder.Fill(root, file.Root);
             return builder.Names;
         }
 
