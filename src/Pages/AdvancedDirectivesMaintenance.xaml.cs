@@ -100,7 +100,6 @@ public partial class AdvancedDirectivesMaintenance : ContentPage
 
         var advancedDirective = e.CurrentSelection.FirstOrDefault() as AdvanceDirectives;
         if (advancedDirective == null) return;
-        _editAdvancedDirectiveId = advancedDirective.Id;
         var action = await DisplayActionSheetAsync("Action", "Cancel", null, "Edit", "Delete");
 
         switch (action)

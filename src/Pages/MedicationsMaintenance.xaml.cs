@@ -83,7 +83,6 @@ public partial class MedicationsMaintenance : ContentPage
         {
             return;
         }
-        _editMedicationId = medication.Id;
         var action = await DisplayActionSheetAsync("Action","Cancel",null, "Edit","Delete");
         switch (action)
         {

@@ -137,7 +137,6 @@ public partial class PersonalMaintenance : ContentPage
 
         var selection = e.CurrentSelection.FirstOrDefault() as Personal;
         if (selection == null) return;
-        _editPersonalId = selection.Id;
 
         string action = await DisplayActionSheetAsync("Action", "Cancel", null, "Edit", "Delete");
         switch (action)

@@ -153,6 +153,8 @@ public sealed class Handset
                 {
                     var itemLines = new List<string>();
                     Render(view, itemLines, "");
+                    if (itemLines.Count == 0)
+                        itemLines.Add(""); // a phone shows an empty row too
                     var mark = list.SelectionMode == SelectionMode.None ? "" : $"[{Number((list, item))}] ";
                     for (var i = 0; i < itemLines.Count; i++)
                         lines.Add(indent + (i == 0 ? mark : "  ") + itemLines[i].Trim());

@@ -20,7 +20,7 @@ namespace Android.App
 
 namespace Android.Content.PM
 {
-    public enum LaunchMode { Multiple, SingleTop, SingleTask, SingleInstance }
+    public enum LaunchMode { SingleTop }
 
     [Flags]
     public enum ConfigChanges
@@ -41,7 +41,7 @@ namespace Android.OS
 
 namespace Android.Runtime
 {
-    public enum JniHandleOwnership { DoNotTransfer, TransferLocalRef, TransferGlobalRef }
+    public enum JniHandleOwnership { DoNotTransfer }
 }
 
 namespace _Microsoft.Android.Resource.Designer

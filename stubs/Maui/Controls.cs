@@ -10,7 +10,6 @@ namespace Microsoft.Maui.Controls
         object? _bindingContext;
         bool _hasBindingContext;
         internal readonly List<(PropertyInfo Property, string Path, string? Format)> Bindings = [];
-        internal readonly Dictionary<string, string> AttachedValues = [];
 
         internal Element? Parent { get; set; }
 
@@ -109,14 +108,14 @@ namespace Microsoft.Maui.Controls
     {
         public Microsoft.Maui.Layouts.FlexDirection Direction { get; set; }
 
-        public static void SetBasis(Element bindable, string value) => bindable.AttachedValues["FlexLayout.Basis"] = value;
+        public static void SetBasis(Element bindable, string value) { }
 
-        public static void SetGrow(Element bindable, string value) => bindable.AttachedValues["FlexLayout.Grow"] = value;
+        public static void SetGrow(Element bindable, string value) { }
     }
 
     public static class SemanticProperties
     {
-        public static void SetHint(Element bindable, string value) => bindable.AttachedValues["SemanticProperties.Hint"] = value;
+        public static void SetHint(Element bindable, string value) { }
     }
 
     public class ContentView : View
@@ -130,7 +129,7 @@ namespace Microsoft.Maui.Controls
         internal override void AddChild(object child) => Content = (View)child;
     }
 
-    public enum ScrollOrientation { Vertical, Horizontal, Both, Neither }
+    public enum ScrollOrientation { Vertical, Both }
 
     public class ScrollView : ContentView
     {
@@ -217,7 +216,7 @@ namespace Microsoft.Maui.Controls
         public DateTime? MaximumDate { get; set; }
     }
 
-    public enum SelectionMode { None, Single, Multiple }
+    public enum SelectionMode { None, Single }
 
     public class SelectionChangedEventArgs(IReadOnlyList<object> currentSelection) : EventArgs
     {
@@ -229,7 +228,7 @@ namespace Microsoft.Maui.Controls
         IEnumerable? _itemsSource;
         object? _selectedItem;
         List<(object Item, View View)>? _itemViews;
-        object? _emptyView;
+        Element? _emptyView;
         DataTemplate? _itemTemplate;
 
         public IEnumerable? ItemsSource
@@ -258,7 +257,7 @@ namespace Microsoft.Maui.Controls
         public object? EmptyView
         {
             get => _emptyView;
-            set => _emptyView = value is Element element ? Adopt(element) : value;
+            set => _emptyView = Adopt((Element?)value);
         }
 
         public object? SelectedItem
@@ -285,7 +284,7 @@ namespace Microsoft.Maui.Controls
                     _itemViews = [];
                     foreach (var item in _itemsSource ?? Array.Empty<object>())
                     {
-                        var view = ItemTemplate?.CreateContent() as View ?? new Label { Text = item.ToString() };
+                        var view = (View)ItemTemplate!.CreateContent();
                         view.Parent = this;
                         view.BindingContext = item;
                         _itemViews.Add((item, view));
@@ -297,7 +296,7 @@ namespace Microsoft.Maui.Controls
 
         public override IEnumerable<Element> GetVisualChildren() => ItemViews.Count > 0
             ? ItemViews.Select(itemView => (Element)itemView.View)
-            : _emptyView is Element empty ? [empty] : [];
+            : _emptyView == null ? [] : [_emptyView];
     }
 }
 
@@ -315,7 +314,7 @@ namespace Microsoft.Maui.Controls.Shapes
 
 namespace Microsoft.Maui.Layouts
 {
-    public enum FlexDirection { Row, Column, RowReverse, ColumnReverse }
+    public enum FlexDirection { Column }
 }
 
 namespace Microsoft.Maui.Controls.PlatformConfiguration

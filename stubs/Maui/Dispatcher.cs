@@ -42,8 +42,6 @@ namespace StandIn
             }
         }
 
-        public override void Send(SendOrPostCallback d, object? state) => d(state);
-
         public override void OperationStarted() => Interlocked.Increment(ref _handlers);
 
         public override void OperationCompleted() => Interlocked.Decrement(ref _handlers);

@@ -63,8 +63,8 @@ namespace Microsoft.Maui.ApplicationModel.Communication
 
     public class SmsMessage(string? body, IEnumerable<string>? recipients)
     {
-        public string? Body { get; set; } = body;
-        public List<string> Recipients { get; set; } = recipients?.ToList() ?? [];
+        public string? Body { get; } = body;
+        public List<string> Recipients { get; } = recipients?.ToList() ?? [];
     }
 
     public interface ISms
@@ -91,7 +91,13 @@ namespace StandIn
         public bool IsSupported => true;
         public bool IsComposeSupported => true;
 
-        public void Open(string number) => Report($"dialler calls {number}");
+        /// <summary>Like a phone's dialler, refuses a missing or blank number.</summary>
+        public void Open(string number)
+        {
+            if (string.IsNullOrWhiteSpace(number))
+                throw new ArgumentNullException(nameof(number));
+            Report($"dialler calls {number}");
+        }
 
         public Task ComposeAsync(SmsMessage? message)
         {

@@ -98,9 +98,8 @@ namespace Microsoft.Maui.Controls
         public string? Route { get; set; }
         public DataTemplate? ContentTemplate { get; set; }
 
-        internal Page CreatePage(IServiceProvider services) => ContentTemplate?.Type is Type type
-            ? (Page)ActivatorUtilities.GetServiceOrCreateInstance(services, type)
-            : (Page)ContentTemplate!.CreateContent();
+        internal Page CreatePage(IServiceProvider services) =>
+            (Page)ActivatorUtilities.GetServiceOrCreateInstance(services, ContentTemplate!.Type!);
     }
 
     public class Shell : Page
@@ -167,8 +166,6 @@ namespace StandIn
 
         public void Answer(string answer)
         {
-            if (!Answers.Contains(answer))
-                throw new ArgumentException($"\"{answer}\" is not one of: {string.Join(", ", Answers)}");
             Open = null;
             _answer.SetResult(answer);
         }

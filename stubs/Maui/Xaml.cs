@@ -27,24 +27,20 @@ namespace Microsoft.Maui.Controls
 
     public class ResourceDictionary : Element
     {
-        readonly Dictionary<string, object> _values = [];
-
         public ICollection<ResourceDictionary> MergedDictionaries { get; } = [];
 
         public string? Source { get; set; }
-
-        internal void Add(string key, object value) => _values[key] = value;
     }
 }
 
 namespace Microsoft.Maui.Controls.Xaml
 {
-    public enum XamlCompilationOptions { Skip = 1, Compile = 2 }
+    public enum XamlCompilationOptions { Compile = 2 }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly | AttributeTargets.Module)]
-    public sealed class XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions) : Attribute
+    public sealed class XamlCompilationAttribute : Attribute
     {
-        public XamlCompilationOptions XamlCompilationOptions { get; } = xamlCompilationOptions;
+        public XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions) { }
     }
 
     /// <summary>Called by the generated InitializeComponent: builds the x:Class's XAML onto it, returns its x:Names.</summary>
@@ -105,8 +101,6 @@ namespace Microsoft.Maui.Controls.Xaml
             {
                 if (child.Name.LocalName.Contains('.'))
                     SetPropertyElement(target, child);
-                else if (target is ResourceDictionary dictionary)
-                    dictionary.Add((string?)child.Attribute(X + "Key") ?? throw Error(child, "needs an x:Key"), Create(child));
                 else
                     ((Element)target).AddChild(Create(child));
             }
@@ -135,7 +129,7 @@ namespace Microsoft.Maui.Controls.Xaml
             {
                 if (name == "Name")
                     Names[value] = target;
-                else if (name is not ("Class" or "Key"))
+                else if (name != "Class")
                     throw Error(attribute.Parent!, $"x:{name} is not known");
             }
             else if (name.Contains('.'))
@@ -166,9 +160,9 @@ namespace Microsoft.Maui.Controls.Xaml
 
         void SetValue(object target, PropertyInfo property, string text, XElement element)
         {
-            if (!text.StartsWith('{') || text.StartsWith("{}"))
+            if (!text.StartsWith('{'))
             {
-                property.SetValue(target, Convert(text.StartsWith("{}") ? text[2..] : text, property.PropertyType, element));
+                property.SetValue(target, Convert(text, property.PropertyType, element));
                 return;
             }
             var body = text.Trim('{', '}').Trim();
@@ -230,8 +224,6 @@ namespace Microsoft.Maui.Controls.Xaml
                 return Enum.Parse(type, text.Replace('|', ','), ignoreCase: true);
             if (type == typeof(DateTime))
                 return DateTime.Parse(text, CultureInfo.InvariantCulture);
-            if (typeof(IConvertible).IsAssignableFrom(type))
-                return System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
             throw Error(element, $"cannot make a {type.Name} of \"{text}\"");
         }
 

@@ -169,8 +169,10 @@ public class JobTests
                 .Date("2020-01-02").Type("AD Location", "Safe"),
             ["Living Will", "Custodian:  Dave", "Contact Number:  555-0103", "Location:  Safe"], user => user.Pick("Select type", "POLST"), "POLST", "Advanced Directives Explained");
 
-        user.Tap("Maintenance").Type("AD Custodian", "Dave").Type("AD Custodian Contact Number", "555-0103").Tap("Save").Back();
-        Assert.Contains(">> dialler calls 555-0103", user.Tap("image phone.png").Screen);
+        user.Tap("Maintenance").Type("AD Custodian", "Dave").Type("AD Custodian Contact Number", "555-0103").Tap("Save")
+            .Type("AD Custodian", "Eve").Tap("Save").Back();
+        Assert.Contains(">> dialler calls 555-0103", user.Tap("image phone.png", 1).Screen);
+        Assert.Contains("Could not open phone dialer:  Value cannot be null.", user.Tap("image phone.png", 2).Screen);
     }
 
     [Fact]

@@ -35,9 +35,11 @@ public class RuleTests
     public void DeleteAnsweredNoKeepsThePatient()
     {
         var user = User.Start(db => db.Create(new Patient { PatientName = "Alice" }))
-            .Tap("Patients Maintenance").Tap("Alice").Answer("Delete").Answer("No").Back();
+            .Tap("Patients Maintenance").Tap("Alice").Answer("Delete").Answer("No")
+            .Type("PatientName", "Bob").Tap("Save").Back();
 
         Assert.Contains("] Alice", user.Screen);
+        Assert.Contains("] Bob", user.Screen);
     }
 
     [Theory]
@@ -69,7 +71,8 @@ public class RuleTests
     [Fact]
     public void FamilyHistoryWithEmptyAgesStoresZero()
     {
-        var user = OpenAlice().Tap("Family Medical History").Tap("Maintenance").Type("Major Condition", "Asthma").Tap("Save").Back();
+        var user = OpenAlice().Tap("Family Medical History").Tap("Maintenance").Type("Major Condition", "Asthma")
+            .Type("Age at Diagnosis", "50").Type("Age at Death", "70").Type("Age at Diagnosis", "").Type("Age at Death", "").Tap("Save").Back();
 
         Assert.Contains("Age at Diagnosis:  0  Age at Death:  0", user.Screen);
     }

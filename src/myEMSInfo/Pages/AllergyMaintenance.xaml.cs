@@ -113,7 +113,6 @@ public partial class AllergyMaintenance : ContentPage
         {
             return;
         }
-        _editAllergyId = allergies.Id;
 
         string action = await DisplayActionSheetAsync(
             "Action",

@@ -84,7 +84,6 @@ public partial class FamMedHistoryMaintenance : ContentPage
         {
             return;
         }
-        _editFamMedHistoryId = famMedHistory.Id;
         var action = await DisplayActionSheetAsync("Action", "Cancel", null, "Edit", "Delete");
         switch (action)
         {

@@ -80,7 +80,6 @@ public partial class NotificationMaintenance : ContentPage
         {
             return;
         }
-        _editNotificitionId = notifications.Id;
         string action = await DisplayActionSheet("Action", "Cancel", null, "Edit", "Delete");
 
         switch (action)

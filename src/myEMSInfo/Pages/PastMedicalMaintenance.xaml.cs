@@ -102,7 +102,6 @@ public partial class PastMedicalMaintenance : ContentPage
             return;
         }
         var pastMedical = e.CurrentSelection.FirstOrDefault() as PastMedical;
-        _editPastMedicalId = pastMedical.Id;
 
         var action = await DisplayActionSheetAsync("Action", "Cancel", null, "Edit", "Delete");
 

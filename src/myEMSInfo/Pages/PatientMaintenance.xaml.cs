@@ -50,7 +50,6 @@ public partial class PatientMaintenance : ContentPage
         var patient = e.CurrentSelection.FirstOrDefault() as Patient;
         if (patient == null)
             return;
-        _editPatientId = patient.Id;
 
         var action = await DisplayActionSheetAsync("Action", "Cancel", null, "Edit", "Delete");
         switch (action)
