@@ -100,6 +100,7 @@ public partial class AdvancedDirectivesMaintenance : ContentPage
 
         var advancedDirective = e.CurrentSelection.FirstOrDefault() as AdvanceDirectives;
         if (advancedDirective == null) return;
+        listView.SelectedItem = null;
         var action = await DisplayActionSheetAsync("Action", "Cancel", null, "Edit", "Delete");
 
         switch (action)

@@ -83,6 +83,7 @@ public partial class MedicationsMaintenance : ContentPage
         {
             return;
         }
+        listView.SelectedItem = null;
         var action = await DisplayActionSheetAsync("Action","Cancel",null, "Edit","Delete");
         switch (action)
         {

@@ -69,11 +69,11 @@ public partial class PersonalMaintenance : ContentPage
                     Doctor = Doctor.Text,
                     PatientID = _patient.Id,
                     BloodType = bloodType,
-                    Weight = Convert.ToDecimal(Weight.Text),
+                    Weight = decimal.TryParse(Weight.Text, out var weight) ? weight : 0,
                     LastWeighed = Convert.ToDateTime(LastWeighed.Date),
                     Guardian = Guardian.Text,
                     GuardianNumber = GuardianNumber.Text,
-                    Height = Convert.ToDecimal(Height.Text)
+                    Height = decimal.TryParse(Height.Text, out var height) ? height : 0
                     });
             }
             else
@@ -103,11 +103,11 @@ public partial class PersonalMaintenance : ContentPage
                 Doctor = Doctor.Text,
                 PatientID = _patient.Id,
                 BloodType = bloodTypePicker.SelectedItem.ToString(),
-                Weight = Convert.ToDecimal(Weight.Text),
+                Weight = decimal.TryParse(Weight.Text, out var weight) ? weight : 0,
                 LastWeighed = LastWeighed.Date,
                 Guardian = Guardian.Text,
                 GuardianNumber = GuardianNumber.Text,
-                Height = Convert.ToDecimal(Height.Text)
+                Height = decimal.TryParse(Height.Text, out var height) ? height : 0
             });
         }
         _editPersonalId = 0;
@@ -138,6 +138,7 @@ public partial class PersonalMaintenance : ContentPage
         var selection = e.CurrentSelection.FirstOrDefault() as Personal;
         if (selection == null) return;
 
+        listView.SelectedItem = null;
         string action = await DisplayActionSheetAsync("Action", "Cancel", null, "Edit", "Delete");
         switch (action)
         {

@@ -74,6 +74,7 @@ public partial class VaccineHistoryMaintenance : ContentPage
         if (variableHistory == null)
             return;
 
+        listView.SelectedItem = null;
         string action = await DisplayActionSheetAsync("Action", "Cancel", null, "Edit", "Delete");
 
         switch (action)

@@ -236,6 +236,9 @@ namespace Microsoft.Maui.Controls
             get => _itemsSource;
             set
             {
+                // As on a phone, only the main thread may touch a view.
+                if (StandIn.Dispatcher.Main is { IsCurrent: false })
+                    throw new InvalidOperationException("Only the main thread may touch a view.");
                 _itemsSource = value;
                 _selectedItem = null;
                 _itemViews = null;

@@ -21,6 +21,12 @@ namespace StandIn
             });
         }
 
+        /// <summary>The dispatcher of the app's main thread.</summary>
+        public static Dispatcher? Main { get; private set; }
+
+        /// <summary>True on the thread that this dispatcher runs.</summary>
+        public bool IsCurrent => Thread.CurrentThread == _thread;
+
         /// <summary>Makes a new dispatcher the current thread's, the app's main thread.</summary>
         public static Dispatcher Install()
         {
@@ -30,7 +36,7 @@ namespace StandIn
             Microsoft.Maui.Controls.VisualElement.FocusedElement = null;
             Phone.TakeRequests();
             dispatcher._origin.Value = dispatcher;
-            return dispatcher;
+            return Main = dispatcher;
         }
 
         public override void Post(SendOrPostCallback d, object? state)

@@ -1,5 +1,5 @@
-// Stand-in for .NET MAUI Essentials: the app's data folder and packaged files, and the phone's dialler,
-// messaging and file viewer, which here only report what they were asked (StandIn.Phone.Requests).
+// Stand-in for .NET MAUI Essentials: the app's data folder and packaged files, the main thread, and the phone's
+// dialler, messaging and file viewer, which here only report what they were asked (StandIn.Phone.Requests).
 namespace Microsoft.Maui.Storage
 {
     public static class FileSystem
@@ -36,6 +36,19 @@ namespace Microsoft.Maui.ApplicationModel
     public class OpenFileRequest
     {
         public Microsoft.Maui.Storage.ReadOnlyFile? File { get; set; }
+    }
+
+    public static class MainThread
+    {
+        /// <summary>Runs the action on the main thread: at once when called there, else when the thread gets to it.</summary>
+        public static void BeginInvokeOnMainThread(Action action)
+        {
+            var main = StandIn.Dispatcher.Main!;
+            if (main.IsCurrent)
+                action();
+            else
+                main.Post(_ => action(), null);
+        }
     }
 
     public static class Launcher

@@ -5,7 +5,7 @@ namespace myEMSInfo.Tests;
 /// <summary>One test a job of the app, started as the phone starts it and touched as a user touches it.</summary>
 public class JobTests
 {
-    static readonly string Age40 = DateTime.Today.AddYears(-40).AddDays(-20).ToString("yyyy-MM-dd");
+    static readonly string Age40 = DateTime.Today.AddYears(-40).AddDays(-200).ToString("yyyy-MM-dd");
 
     static User OpenAlice() => User.Start(db => db.Create(new Patient { PatientName = "Alice" })).Tap("Alice");
 
@@ -97,6 +97,7 @@ public class JobTests
             await db.CreateVaccineHistory(new VaccineHistory { PatientID = 1, VaccineName = "Tetanus", YearAdministered = "2020", MonthAdministered = "06" });
             await db.CreateFamMedHistory(new FamMedHistory { PatientID = 1, MajorCondition = "Diabetes", AgeDiagnosis = 50, AgeDeath = 0 });
             await db.CreateAdvanceDirectives(new AdvanceDirectives { PatientID = 1, ADType = "Living Will", ADCustodian = "Dave", ADCustodianInfo = "555-0103" });
+            await db.CreateAdvanceDirectives(new AdvanceDirectives { PatientID = 1, ADType = "POLST", ADCustodian = "Eve" });
         }).Tap("Alice").Tap("Summary");
 
         Assert.Contains("Summary Info for Alice!", user.Screen);
@@ -107,6 +108,7 @@ public class JobTests
         Assert.Contains(">> dialler calls 555-0101", user.Tap("image phone.png", 1).Screen);
         Assert.Contains(">> dialler calls 555-0102", user.Tap("image phone.png", 2).Screen);
         Assert.Contains(">> dialler calls 555-0103", user.Tap("image phone.png", 3).Screen);
+        Assert.DoesNotContain(">> dialler", user.Tap("image phone.png", 4).Screen);
     }
 
     [Fact]

@@ -69,18 +69,19 @@ public class RuleTests
     }
 
     [Fact]
-    public void FamilyHistoryWithEmptyAgesStoresZero()
+    public void FamilyHistoryWithEmptyOrUnreadableAgesStoresZero()
     {
         var user = OpenAlice().Tap("Family Medical History").Tap("Maintenance").Type("Major Condition", "Asthma")
-            .Type("Age at Diagnosis", "50").Type("Age at Death", "70").Type("Age at Diagnosis", "").Type("Age at Death", "").Tap("Save").Back();
+            .Type("Age at Diagnosis", "50").Type("Age at Death", "70").Type("Age at Diagnosis", "").Type("Age at Death", "").Tap("Save")
+            .Type("Major Condition", "Gout").Type("Age at Diagnosis", "45.5").Tap("Save").Back();
 
-        Assert.Contains("Age at Diagnosis:  0  Age at Death:  0", user.Screen);
+        Assert.Equal(2, user.Screen.Split("Age at Diagnosis:  0  Age at Death:  0").Length - 1);
     }
 
     [Fact]
     public void PersonalWithoutBloodTypeIsNotSelectedAndASecondRecordIsRefused()
     {
-        var user = OpenAlice().Tap("Personal").Tap("Maintenance").Type("Last Name", "Smith").Tap("Save");
+        var user = OpenAlice().Tap("Personal").Tap("Maintenance").Type("Last Name", "Smith").Type("Weight Lbs", "").Tap("Save");
 
         user.Type("Last Name", "Jones").Tap("Save");
         Assert.Contains("The personal information for this patient already exist.", user.Screen);
@@ -89,5 +90,8 @@ public class RuleTests
         Assert.Contains("Blood Type:  Not Selected", user.Screen);
         Assert.Contains("Smith", user.Screen);
         Assert.DoesNotContain("Jones", user.Screen);
+
+        user.Tap("Maintenance").Tap("Smith").Answer("Edit").Type("Last Name", "Brown").Type("Height in Inches", "").Tap("Save").Back();
+        Assert.Contains("Brown", user.Screen);
     }
 }

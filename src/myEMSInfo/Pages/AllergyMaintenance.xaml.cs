@@ -114,6 +114,7 @@ public partial class AllergyMaintenance : ContentPage
             return;
         }
 
+        listView.SelectedItem = null;
         string action = await DisplayActionSheetAsync(
             "Action",
             "Cancel",

@@ -43,8 +43,8 @@ public partial class FamMedHistoryMaintenance : ContentPage
                 await _dbService.CreateFamMedHistory(new FamMedHistory
                 {
                     MajorCondition = MajorCondition.Text,
-                    AgeDiagnosis = Convert.ToInt32(AgeDiagnosis.Text),
-                    AgeDeath = Convert.ToInt32(AgeDeath.Text),
+                    AgeDiagnosis = int.TryParse(AgeDiagnosis.Text, out var ageDiagnosis) ? ageDiagnosis : 0,
+                    AgeDeath = int.TryParse(AgeDeath.Text, out var ageDeath) ? ageDeath : 0,
                     CauseDeath = CauseDeath.Text,
                     FamilyStructure = FamilyStructure.Text,
                     PatientID = _patient.Id
@@ -58,8 +58,8 @@ public partial class FamMedHistoryMaintenance : ContentPage
                 Id = _editFamMedHistoryId,
                 PatientID = _patient.Id,
                 MajorCondition = MajorCondition.Text,
-                AgeDiagnosis = Convert.ToInt32(AgeDiagnosis.Text),
-                AgeDeath = Convert.ToInt32(AgeDeath.Text),
+                AgeDiagnosis = int.TryParse(AgeDiagnosis.Text, out var ageDiagnosis) ? ageDiagnosis : 0,
+                AgeDeath = int.TryParse(AgeDeath.Text, out var ageDeath) ? ageDeath : 0,
                 CauseDeath = CauseDeath.Text,
                 FamilyStructure = FamilyStructure.Text
             });
@@ -84,6 +84,7 @@ public partial class FamMedHistoryMaintenance : ContentPage
         {
             return;
         }
+        listView.SelectedItem = null;
         var action = await DisplayActionSheetAsync("Action", "Cancel", null, "Edit", "Delete");
         switch (action)
         {

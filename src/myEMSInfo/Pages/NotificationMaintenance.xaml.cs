@@ -80,6 +80,7 @@ public partial class NotificationMaintenance : ContentPage
         {
             return;
         }
+        listView.SelectedItem = null;
         string action = await DisplayActionSheet("Action", "Cancel", null, "Edit", "Delete");
 
         switch (action)

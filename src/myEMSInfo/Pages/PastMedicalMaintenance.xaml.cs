@@ -102,7 +102,12 @@ public partial class PastMedicalMaintenance : ContentPage
             return;
         }
         var pastMedical = e.CurrentSelection.FirstOrDefault() as PastMedical;
+        if (pastMedical == null)
+        {
+            return;
+        }
 
+        listView.SelectedItem = null;
         var action = await DisplayActionSheetAsync("Action", "Cancel", null, "Edit", "Delete");
 
         switch (action)

@@ -12,7 +12,7 @@ public partial class PatientMaintenance : ContentPage
 		InitializeComponent();
         _dbService = new LocalDbService();
         PatientNameTitle.Text = "Patients";
-        Task.Run(async () => listView.ItemsSource = await _dbService.GetPatients());
+        MainThread.BeginInvokeOnMainThread(async () => listView.ItemsSource = await _dbService.GetPatients());
 	}
 
     protected override bool OnBackButtonPressed()
@@ -51,6 +51,7 @@ public partial class PatientMaintenance : ContentPage
         if (patient == null)
             return;
 
+        listView.SelectedItem = null;
         var action = await DisplayActionSheetAsync("Action", "Cancel", null, "Edit", "Delete");
         switch (action)
         {

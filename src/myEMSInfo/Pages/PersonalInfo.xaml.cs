@@ -49,7 +49,7 @@ public partial class PersonalInfo : ContentPage
 
                 DateTime DOBDay = Convert.ToDateTime(personal.DateOfBirth);
 
-                double CurrentAgeYears = Math.Round(Math.Abs((CurrentDay - DOBDay).TotalDays) / 365, 0);
+                int CurrentAgeYears = CurrentDay.Year - DOBDay.Year - (DOBDay.AddYears(CurrentDay.Year - DOBDay.Year) > CurrentDay ? 1 : 0);
 
                 CurrentAge.Text = CurrentAgeYears.ToString();
             }

@@ -46,7 +46,7 @@ public partial class SummaryInfo : ContentPage
             {
                 var today = DateTime.Today;
                 var dob = Convert.ToDateTime(personal.DateOfBirth);
-                var age = Math.Round(Math.Abs((today - dob).TotalDays)/365, 0);
+                var age = today.Year - dob.Year - (dob.AddYears(today.Year - dob.Year) > today ? 1 : 0);
                 CurrentAge.Text = age.ToString();
             }
             // Weight Conversion
@@ -69,7 +69,7 @@ public partial class SummaryInfo : ContentPage
 
     async void OnEmergencyContactClicked(object sender, EventArgs e)
         {
-            if (((ImageButton)sender).CommandParameter.ToString() is string emerPhoneNumber)
+            if (((ImageButton)sender).CommandParameter?.ToString() is string emerPhoneNumber)
             {
                 try
                 {
@@ -91,7 +91,7 @@ public partial class SummaryInfo : ContentPage
 
          async void OnGuardianContactClicked(object sender, EventArgs e)
         {
-            if (((ImageButton)sender).CommandParameter.ToString() is string guardPhoneNumber)
+            if (((ImageButton)sender).CommandParameter?.ToString() is string guardPhoneNumber)
             {
                 try
                 {
@@ -113,7 +113,7 @@ public partial class SummaryInfo : ContentPage
 
          async void OnDirectiveContactClicked(object sender, EventArgs e)
         {
-            if (((ImageButton)sender).CommandParameter.ToString() is string directPhoneNumber)
+            if (((ImageButton)sender).CommandParameter?.ToString() is string directPhoneNumber)
             {
                 try
                 {
