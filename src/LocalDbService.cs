@@ -146,7 +146,7 @@ namespace myEMSInfo
         }
 
         // GetById with Lambda
-        public async Task<Personal> GetPersonalById(int patientID)
+        public async Task<Personal> GetPersonalByPatientId(int patientID)
         {
             return await _connection.Table<Personal>().Where(p => p.PatientID == patientID).FirstOrDefaultAsync();
         }

@@ -10,7 +10,7 @@ namespace myEMSInfo.Pages;
 public partial class NotificationMaintenance : ContentPage
 {
     private readonly LocalDbService _dbService;
-    private int _editNotificitionId;
+    private int _editNotificationId;
     private Patient _patient;
 
     public NotificationMaintenance(Patient patient)
@@ -33,7 +33,7 @@ public partial class NotificationMaintenance : ContentPage
     private async void saveButton_Clicked(object sender, EventArgs e)
     {
         //Create new Notifications
-        if (_editNotificitionId == 0)
+        if (_editNotificationId == 0)
         {
             if (Person.Text != null && Person.Text != "")
             {
@@ -52,14 +52,14 @@ public partial class NotificationMaintenance : ContentPage
         {
             Notifications notifications = new Notifications()
             {
-                Id = _editNotificitionId,
+                Id = _editNotificationId,
                 PatientID = _patient.Id,
                 Person = Person.Text,
                 Relationship = Relationship.Text,
                 PhoneNumber = PhoneNumber.Text,
             };
             await _dbService.UpdateNotifications(notifications);
-            _editNotificitionId = 0;
+            _editNotificationId = 0;
         }
         Person.Text = string.Empty;
         Relationship.Text = string.Empty;
@@ -86,7 +86,7 @@ public partial class NotificationMaintenance : ContentPage
         switch (action)
         {
             case "Edit":
-                _editNotificitionId = notifications.Id;
+                _editNotificationId = notifications.Id;
                 Person.Text = notifications.Person;
                 Relationship.Text = notifications.Relationship;
                 PhoneNumber.Text = notifications.PhoneNumber;
@@ -98,7 +98,7 @@ public partial class NotificationMaintenance : ContentPage
                 {
                     await _dbService.DeleteNotifications(notifications);
                     listView.ItemsSource = await _dbService.GetNotifications(_patient.Id);
-                    _editNotificitionId = 0;
+                    _editNotificationId = 0;
                 }
                 break;
             default:

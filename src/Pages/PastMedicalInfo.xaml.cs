@@ -38,7 +38,7 @@ public partial class PastMedicalInfo : ContentPage
 		listView.ItemsSource = await _dbService.GetPastMedical(_patient.Id);
 	}
 
-	private async void MedicationsMaintenanceButton_Clicked(object sender, EventArgs e)
+	private async void PastMedicalMaintenanceButton_Clicked(object sender, EventArgs e)
 	{
 		await Navigation.PushAsync(new PastMedicalMaintenance(_patient));
 	}

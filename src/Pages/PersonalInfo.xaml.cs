@@ -39,7 +39,7 @@ public partial class PersonalInfo : ContentPage
 
         listView.ItemsSource = await _dbService.GetPersonal(_patient.Id);
 
-        Personal personal = await _dbService.GetPersonalById(_patient.Id);
+        Personal personal = await _dbService.GetPersonalByPatientId(_patient.Id);
 
         if (personal != null)
         {

@@ -39,7 +39,7 @@ public partial class SummaryInfo : ContentPage
     {
         base.OnAppearing();
 
-        var personal = await _dbService.GetPersonalById(_patient.Id);
+        var personal = await _dbService.GetPersonalByPatientId(_patient.Id);
         if (personal != null) 
         {
             if (personal.DateOfBirth.HasValue) // Check if DateOfBirth has a value

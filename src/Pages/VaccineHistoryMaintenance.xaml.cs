@@ -70,8 +70,8 @@ public partial class VaccineHistoryMaintenance : ContentPage
         if (e.CurrentSelection == null)
             return;
 
-        VaccineHistory variableHistory = e.CurrentSelection.FirstOrDefault() as VaccineHistory;
-        if (variableHistory == null)
+        VaccineHistory vaccineHistory = e.CurrentSelection.FirstOrDefault() as VaccineHistory;
+        if (vaccineHistory == null)
             return;
 
         listView.SelectedItem = null;
@@ -80,18 +80,18 @@ public partial class VaccineHistoryMaintenance : ContentPage
         switch (action)
         {
             case "Edit":
-                _editVaccineHistoryId = variableHistory.Id;
-                VaccineName.Text = variableHistory.VaccineName;
-                YearAdministered.Text = variableHistory.YearAdministered;
-                MonthAdministered.Text = variableHistory.MonthAdministered;
-                ProviderClinic.Text = variableHistory.ProviderClinic;
-                VaccineManufacturer.Text = variableHistory.VaccineManufacturer;
+                _editVaccineHistoryId = vaccineHistory.Id;
+                VaccineName.Text = vaccineHistory.VaccineName;
+                YearAdministered.Text = vaccineHistory.YearAdministered;
+                MonthAdministered.Text = vaccineHistory.MonthAdministered;
+                ProviderClinic.Text = vaccineHistory.ProviderClinic;
+                VaccineManufacturer.Text = vaccineHistory.VaccineManufacturer;
 
                 break;
             case "Delete":
                 if (await DisplayAlertAsync("Question", "Are you sure you want to delete?", "Yes", "No"))
                 {
-                    await _dbService.DeleteVaccineHistory(variableHistory);
+                    await _dbService.DeleteVaccineHistory(vaccineHistory);
                     listView.ItemsSource = await _dbService.GetVaccineHistory(_patient.Id);
                     _editVaccineHistoryId = 0;
                 }
