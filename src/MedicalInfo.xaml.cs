@@ -6,7 +6,7 @@ namespace myEMSInfo;
 
 public partial class MedicalInfo : ContentPage
 {
-    public myEMSInfo.Data.Patient _patient;
+    public Patient _patient;
     public MedicalInfo(Patient patient)
 	{
         InitializeComponent();

@@ -11,13 +11,11 @@ public partial class AdvancedDirectivesInfo : ContentPage
     {
         InitializeComponent();
 
-        LocalDbService dbService = new();
+        _dbService = new LocalDbService();
 
         _patient = patient;
 
         PatientName.Text = $"Advanced Directive Info for {patient.PatientName}!";
-
-        _dbService = dbService;
 
     }
 

@@ -13,10 +13,9 @@ public partial class AdvancedDirectivesMaintenance : ContentPage
     {
         InitializeComponent();
 
-        var dbService = new LocalDbService();
+        _dbService = new LocalDbService();
         _patient = patient;
         PatientName.Text = $"Advance Directives Info for " + _patient.PatientName + "!";
-        _dbService = dbService;
     }
 
     protected override async void OnAppearing()

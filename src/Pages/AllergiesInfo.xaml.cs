@@ -13,12 +13,10 @@ public partial class AllergiesInfo : ContentPage
 
         InitializeComponent();
 
-        LocalDbService dbService = new();
+        _dbService = new LocalDbService();
 
         _patient = patient;
         PatientName.Text = "Allergy Info for " + patient.PatientName + "!";
-
-        _dbService = dbService; 
 
     }
 

@@ -12,13 +12,12 @@ public partial class AllergyMaintenance : ContentPage
     {
         InitializeComponent();
 
-        var dbService = new LocalDbService();
+        _dbService = new LocalDbService();
 
         _patient = patient;
 
         PatientName.Text = "Allergy Info for " + _patient.PatientName + "!";
 
-        _dbService = dbService;
     }
 
     protected override async void OnAppearing()

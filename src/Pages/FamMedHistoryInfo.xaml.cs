@@ -13,11 +13,10 @@ public partial class FamMedHistoryInfo : ContentPage
     public FamMedHistoryInfo(Patient patient)
     {
         InitializeComponent();
-        LocalDbService dbService = new LocalDbService();
+        _dbService = new LocalDbService();
 
         _patient = patient;
         PatientName.Text = "Family Medical Info for " + patient.PatientName + "!";
-        _dbService = dbService;
     }
 
     protected override bool OnBackButtonPressed()
@@ -40,9 +39,7 @@ public partial class FamMedHistoryInfo : ContentPage
     protected override async void OnAppearing()
     {
         base.OnAppearing();
-        CollectionView collectionView = listView;
-        List<FamMedHistory> famMedHistories = await _dbService.GetFamMedHistory(_patient.Id);
-        collectionView.ItemsSource = famMedHistories;
+        listView.ItemsSource = await _dbService.GetFamMedHistory(_patient.Id);
     }
 
     async void FamMedMaintenanceButton_Clicked(object sender, EventArgs e)

@@ -14,10 +14,9 @@ public partial class FamMedHistoryMaintenance : ContentPage
     public FamMedHistoryMaintenance(Patient patient)
     {
         InitializeComponent();
-        LocalDbService database = new LocalDbService();
+        _dbService = new LocalDbService();
         _patient = patient;
         PatientName.Text = "Family Medical Info for " + _patient.PatientName+"!";
-        _dbService = database;
     }
 
     protected override async void OnAppearing()
@@ -79,7 +78,7 @@ public partial class FamMedHistoryMaintenance : ContentPage
         {
             return;
         }
-        FamMedHistory famMedHistory = (e.CurrentSelection as IReadOnlyList<object>).FirstOrDefault() as FamMedHistory;
+        FamMedHistory famMedHistory = e.CurrentSelection.FirstOrDefault() as FamMedHistory;
         if (famMedHistory == null)
         {
             return;

@@ -12,10 +12,9 @@ public partial class MedicationsMaintenance : ContentPage
     public MedicationsMaintenance(Patient patient)
 	{
 		InitializeComponent();
-        LocalDbService dbService = new LocalDbService();  
+        _dbService = new LocalDbService();
         _patient = patient;
         PatientName.Text = "Medication info for " + _patient.PatientName + "!";
-        _dbService = dbService;
     }
 
     protected override async void OnAppearing()

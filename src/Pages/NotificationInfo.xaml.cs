@@ -11,10 +11,9 @@ public partial class NotificationInfo : ContentPage
 	{
 
      	InitializeComponent();
-		var dbService = new LocalDbService();
+		_dbService = new LocalDbService();
         _patient = patient;
         PatientName.Text = $"Notification Info for {patient.PatientName}!";
-		_dbService = dbService;
     }
 	protected override bool OnBackButtonPressed()
 	{
@@ -28,8 +27,7 @@ public partial class NotificationInfo : ContentPage
    private async void OnNotificationContactClicked(object sender, EventArgs e)
     {
 
-        var commandParameter = ((ImageButton)sender).CommandParameter;
-        var phoneNumber = commandParameter?.ToString();
+        var phoneNumber = ((ImageButton)sender).CommandParameter?.ToString();
         if(phoneNumber != null)
         {
             try
@@ -52,8 +50,7 @@ public partial class NotificationInfo : ContentPage
    private async void OnSMSNotificationContactClicked(object sender, EventArgs e)
     {
 
-        var commandParameter = ((ImageButton)sender).CommandParameter;
-        var phoneNumber = commandParameter?.ToString();
+        var phoneNumber = ((ImageButton)sender).CommandParameter?.ToString();
         if(phoneNumber != null)
         {
             var text = TextMessage.Text;

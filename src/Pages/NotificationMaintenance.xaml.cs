@@ -16,11 +16,10 @@ public partial class NotificationMaintenance : ContentPage
     public NotificationMaintenance(Patient patient)
 	{
 		InitializeComponent();
-        LocalDbService dbService = new LocalDbService();
+        _dbService = new LocalDbService();
 
         _patient = patient;
         PatientName.Text = "Notification Info for " + _patient.PatientName + "!";
-        _dbService = dbService;
     }
 
     protected async override void OnAppearing()

@@ -10,10 +10,9 @@ public partial class PastMedicalInfo : ContentPage
 	public PastMedicalInfo(Patient patient)
 	{
 		InitializeComponent();
-		LocalDbService dbService = new LocalDbService();
+		_dbService = new LocalDbService();
 		_patient = patient;
 		PatientName.Text = "Past Medical Info for " + patient.PatientName + "!";
-		_dbService = dbService;
 	}
 	// This is the back button navigation
 	protected override bool OnBackButtonPressed()

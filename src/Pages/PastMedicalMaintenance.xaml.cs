@@ -10,11 +10,10 @@ public partial class PastMedicalMaintenance : ContentPage
     public PastMedicalMaintenance(Patient patient)
 	{
         InitializeComponent();
-        var db = new LocalDbService();
+        _dbService = new LocalDbService();
 
         _patient = patient;
         PatientName.Text = $"Past Medical Info for {_patient.PatientName}!";
-        _dbService = db;
     }
     protected override async void OnAppearing()
     {

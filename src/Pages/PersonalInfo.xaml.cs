@@ -12,12 +12,11 @@ public partial class PersonalInfo : ContentPage
     {
         InitializeComponent();
 
-        LocalDbService dbService = new LocalDbService();
+        _dbService = new LocalDbService();
 
         _patient = patient;
 
         PatientName.Text = "Personal Info for " + patient.PatientName + "!";
-        _dbService = dbService;
 
     }
 
@@ -47,7 +46,7 @@ public partial class PersonalInfo : ContentPage
             {
                 DateTime CurrentDay = DateTime.Today;
 
-                DateTime DOBDay = Convert.ToDateTime(personal.DateOfBirth);
+                DateTime DOBDay = personal.DateOfBirth.Value;
 
                 int CurrentAgeYears = CurrentDay.Year - DOBDay.Year - (DOBDay.AddYears(CurrentDay.Year - DOBDay.Year) > CurrentDay ? 1 : 0);
 
@@ -56,7 +55,7 @@ public partial class PersonalInfo : ContentPage
             
             if (personal.Weight.HasValue)
             {
-                decimal KG = Math.Round(personal.Weight.Value / new decimal(2.205), 2);
+                decimal KG = Math.Round(personal.Weight.Value / 2.205m, 2);
 
                 WeightKG.Text = KG.ToString();
 

@@ -10,10 +10,9 @@ public partial class PersonalMaintenance : ContentPage
     public PersonalMaintenance(Patient patient)
     {
         InitializeComponent();
-        LocalDbService dbService = new LocalDbService();
+        _dbService = new LocalDbService();
         _patient = patient;
         PatientName.Text = "Personal Info for " + _patient.PatientName + "!";
-        _dbService = dbService;
 
     }
     protected override async void OnAppearing()

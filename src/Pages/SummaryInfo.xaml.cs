@@ -17,12 +17,11 @@ public partial class SummaryInfo : ContentPage
     {
         InitializeComponent();
 
-        var db = new LocalDbService();
+        _dbService = new LocalDbService();
 
         _patient = patient;
 
         PatientName.Text = "Summary Info for " + patient.PatientName + "!";
-        _dbService = db;
     }
 
     protected override bool OnBackButtonPressed()
@@ -45,7 +44,7 @@ public partial class SummaryInfo : ContentPage
             if (personal.DateOfBirth.HasValue) // Check if DateOfBirth has a value
             {
                 var today = DateTime.Today;
-                var dob = Convert.ToDateTime(personal.DateOfBirth);
+                var dob = personal.DateOfBirth.Value;
                 var age = today.Year - dob.Year - (dob.AddYears(today.Year - dob.Year) > today ? 1 : 0);
                 CurrentAge.Text = age.ToString();
             }

@@ -10,10 +10,9 @@ public partial class VaccineHistoryInfo : ContentPage
     public VaccineHistoryInfo(Patient patient)
 	{
         InitializeComponent();
-        LocalDbService localDbService = new LocalDbService();
+        _dbService = new LocalDbService();
         _patient = patient;
         PatientName.Text = $"Vaccine Info for {patient.PatientName}!";
-        _dbService = localDbService;
     }
 
     protected override bool OnBackButtonPressed()
