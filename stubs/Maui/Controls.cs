@@ -319,9 +319,3 @@ namespace Microsoft.Maui.Layouts
 {
     public enum FlexDirection { Column }
 }
-
-namespace Microsoft.Maui.Controls.PlatformConfiguration
-{
-    /// <summary>Stand-in: the namespace exists so that a using directive of it compiles.</summary>
-    internal static class Namespace { }
-}
